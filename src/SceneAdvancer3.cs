@@ -1,0 +1,15 @@
+using UnityEngine;
+/// <summary>
+/// Pressing Enter, or any touch that is down, loads scene index 3.
+/// </summary>
+public class SceneAdvancer3 : MonoBehaviour {
+    // Use this for initialization
+    void Start () {
+    }
+    // Update is called once per frame
+    void Update () {
+        if(Input.GetKeyDown(KeyCode.Return) || Input.touchCount > 0){
+            UnityEngine.SceneManagement.SceneManager.LoadScene(3);
+        }
+    }
+}

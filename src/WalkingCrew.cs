@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class WalkingCrew : MonoBehaviour {
+    private GameObject ReticleRenderer;
+    public float FiringAngle = 0;
+    void Start() {
+        StartCoroutine(Wander());
+    }
+    System.Collections.IEnumerator Wander()
+    {
+        FiringAngle -= Random.Range(-2.0f, 2.0f);
+        yield return new WaitForSeconds(3);
+    }
+    // Called once after instantiated
+    private void Awake() {
+        // Set ReticleRenderer
+        foreach (var item in GetComponentsInChildren<Transform>()) {
+            // If several children are named CrewContainer, the last one found is kept.
+            if (item.name == "CrewContainer") {
+                ReticleRenderer = item.gameObject;
+            }
+        }
+    }
+    // Update is called once per physics tick
+    void FixedUpdate() {
+      
+    }
+    private float VectorToAngle(Vector2 vec) {
+        return Mathf.Atan2(vec.y, vec.x) * 180f / Mathf.PI;
+    }
+    public Vector3 RotatePointAroundPivot(Vector3 point, Vector3 pivot, Vector3 angles) {
+        return Quaternion.Euler(angles) * (point - pivot) + pivot;
+    }
+    void LateUpdate() {
+        if (ReticleRenderer) {
+            var angle = FiringAngle;
+            // Rotating about -Z by (90 - angle) is the same as rotating about +Z by (angle - 90),
+            // so an angle of 90 leaves the container unrotated. The axis length has no effect.
+            ReticleRenderer.transform.rotation = Quaternion.AngleAxis(-angle+90, -Vector3.forward * 3);
+        }
+    }
+}
