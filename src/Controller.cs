@@ -1,4 +1,5 @@
 using UnityEngine;
+using XInputDotNetPure;
 
 /// <summary>
 /// Reads one player's input each frame into public fields that other components read. playernum is
@@ -56,7 +57,11 @@ public class Controller : MonoBehaviour {
     }
     System.Collections.IEnumerator DoVibrate(float lowFreqStrength, float highFreqStrength, float duration)
     {
+        // playernum 1 is the first pad; the left motor is the low-frequency one.
+        PlayerIndex pad = (PlayerIndex)(playernum - 1);
+        GamePad.SetVibration(pad, lowFreqStrength, highFreqStrength);
         yield return new WaitForSeconds(duration);
+        GamePad.SetVibration(pad, 0, 0);
     }
 
     // Update is called once per frame
