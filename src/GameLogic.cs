@@ -238,13 +238,13 @@ public class GameLogic : MonoBehaviour
         else
         {
             MainCamera.orthographicSize = Mathf.Lerp(zoomStartMainCameraSize, zoomEndMainCameraSize, (Time.timeSinceLevelLoad - zoomStartTime) / ZoomOutSeconds);
+            FogVisCamera.orthographicSize = Mathf.Lerp(zoomStartFogCameraSize, zoomEndFogCameraSize, (Time.timeSinceLevelLoad - zoomStartTime) / ZoomOutSeconds);
         }
     }
 
     private void updateZoomIn()
     {
-        // This reuses ZoomOutSeconds as its duration. Only the main camera is changed here, not
-        // the fog camera.
+        // This reuses ZoomOutSeconds as its duration. Both cameras are changed here.
         if (Time.timeSinceLevelLoad - zoomStartTime >= ZoomOutSeconds)
         {
             isZoomingIn = false;
@@ -252,6 +252,7 @@ public class GameLogic : MonoBehaviour
         else
         {
             MainCamera.orthographicSize = Mathf.Lerp(zoomStartMainCameraSize, zoomEndMainCameraSize, (Time.timeSinceLevelLoad - zoomStartTime) / ZoomOutSeconds);
+            FogVisCamera.orthographicSize = Mathf.Lerp(zoomStartFogCameraSize, zoomEndFogCameraSize, (Time.timeSinceLevelLoad - zoomStartTime) / ZoomOutSeconds);
         }
     }
 
