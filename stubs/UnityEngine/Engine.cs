@@ -243,7 +243,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, LinuxPlayer }
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, LinuxPlayer }
 
     public static class Application
     {

@@ -113,7 +113,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             var component = (Component)Activator.CreateInstance(type);
             component.gameObject = this;
@@ -221,11 +221,7 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = new Vector3(1, 1, 1);
 
-        public Transform parent
-        {
-            get { return parentT; }
-            set { SetParent(value); }
-        }
+        public Transform parent { get { return parentT; } }
 
         public Vector3 position
         {
