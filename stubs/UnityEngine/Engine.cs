@@ -60,7 +60,7 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Live()
         {
-            return objects.Where(g => g.inScene && g.activeInHierarchy).ToList();
+            return objects.Where(Alive).ToList();
         }
 
         static List<MonoBehaviour> Behaviours(bool started)
@@ -68,9 +68,9 @@ namespace UnityEngine
             return Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.started == started).ToList();
         }
 
-        static bool Alive(Component c)
+        static bool Alive(GameObject g)
         {
-            return c.gameObject.inScene && c.gameObject.activeInHierarchy;
+            return g.inScene && g.activeInHierarchy;
         }
 
         // One frame of 1/60 s.
@@ -83,7 +83,7 @@ namespace UnityEngine
                     b.awoken = true;
                     Send(b, "Awake");
                 }
-                foreach (var b in fresh.Where(Alive))
+                foreach (var b in fresh.Where(b => Alive(b.gameObject)))
                 {
                     b.started = true;
                     Send(b, "Start");
@@ -94,7 +94,7 @@ namespace UnityEngine
             Call("Update");
             foreach (var r in routines.ToList())
             {
-                if (!Alive(r.owner))
+                if (!Alive(r.owner.gameObject))
                     routines.Remove(r);
                 else if (frame > r.frame && Time.time >= r.until)
                 {
@@ -115,7 +115,7 @@ namespace UnityEngine
         static void Call(string message)
         {
             foreach (var b in Behaviours(true))
-                if (Alive(b))
+                if (Alive(b.gameObject))
                     Send(b, message);
         }
 
@@ -178,7 +178,7 @@ namespace UnityEngine
 
         static void Trigger(Collider2D self, string message, Collider2D other)
         {
-            if (Alive(self))
+            if (Alive(self.gameObject))
                 foreach (var b in self.gameObject.components.OfType<MonoBehaviour>().ToList())
                     Send(b, message, other);
         }
