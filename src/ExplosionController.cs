@@ -21,14 +21,14 @@ public class ExplosionController : MonoBehaviour {
             Destroy(gameObject);
         }
         float t = Time.time - StartLifetime;
-        // Avoids a zero scale and a division by zero on the first tick.
+        // Avoids a zero scale on the first tick.
         if (t == 0.0f)
         {
             t = 0.001f;
         }
         // Scale grows linearly to 0.7 over one second. For example, t = 0.5 gives 0.35.
         float size = (t / Lifetime) * MaxScale;
-        float alpha = 1 / (size);
+        float alpha = 1 - (t / Lifetime);
         transform.localScale = new Vector3(size, size, 1);
         var sr = GetComponent<SpriteRenderer>();
         var c = sr.color;

@@ -1,6 +1,6 @@
 using UnityEngine;
 /// <summary>
-/// Pressing Enter, or any touch that is down, loads scene index 1.
+/// Pressing Enter, or a touch that begins, loads scene index 1.
 /// </summary>
 public class SceneAdvancer : MonoBehaviour {
     // Use this for initialization
@@ -8,8 +8,9 @@ public class SceneAdvancer : MonoBehaviour {
     }
     // Update is called once per frame
     void Update () {
-        // This check runs every frame, so a touch that stays down keeps requesting the load.
-        if(Input.GetKeyDown(KeyCode.Return) || Input.touchCount > 0){
+        // Only a touch's first frame counts, so a touch that stays down into the next scene does
+        // not advance it too.
+        if(Input.GetKeyDown(KeyCode.Return) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)){
             UnityEngine.SceneManagement.SceneManager.LoadScene(1);
         }
     }

@@ -1,6 +1,6 @@
 using UnityEngine;
 /// <summary>
-/// Pressing Enter, or any touch that is down, loads scene index 3.
+/// Pressing Enter, or a touch that begins, loads scene index 3.
 /// </summary>
 public class SceneAdvancer3 : MonoBehaviour {
     // Use this for initialization
@@ -8,7 +8,7 @@ public class SceneAdvancer3 : MonoBehaviour {
     }
     // Update is called once per frame
     void Update () {
-        if(Input.GetKeyDown(KeyCode.Return) || Input.touchCount > 0){
+        if(Input.GetKeyDown(KeyCode.Return) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)){
             UnityEngine.SceneManagement.SceneManager.LoadScene(3);
         }
     }

@@ -8,8 +8,10 @@ public class WalkingCrew : MonoBehaviour {
     }
     System.Collections.IEnumerator Wander()
     {
-        FiringAngle -= Random.Range(-2.0f, 2.0f);
-        yield return new WaitForSeconds(3);
+        while (true) {
+            FiringAngle -= Random.Range(-2.0f, 2.0f);
+            yield return new WaitForSeconds(3);
+        }
     }
     // Called once after instantiated
     private void Awake() {

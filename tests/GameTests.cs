@@ -56,7 +56,7 @@ public class GameTests
         Program.Begin(0, 1);
         Step("3 Return");
         Assert.Equal(1, Engine.LoadedScene);
-        foreach (var (line, scene) in new[] { ("1 touch", 2), ("1 Return", 3), ("1 Return", 4), ("1 Return", 5) })
+        foreach (var (line, scene) in new[] { ("3 touch", 2), ("1 Return", 3), ("1 Return", 4), ("1 Return", 5) })
         {
             Step(line);
             Assert.Equal(scene, Engine.LoadedScene);
@@ -203,7 +203,10 @@ public class GameTests
     [Fact]
     public void AnEnemyDestroysAShipWithItsCrewAndTheExplosionFades()
     {
-        Game();
+        Program.Begin(5, 1);
+        Step("1");
+        Assert.All(All<EnemyController>(), e => Assert.InRange(((Vector2)e.transform.position - new Vector2(e.X, e.Y)).magnitude, 0, 0.2f));
+        Step("19");
         var enemy = All<EnemyController>()[0];
         var ship = Launch("Y1");
         var before = enemy.transform.position;
@@ -296,6 +299,9 @@ public class GameTests
         Assert.Equal(3, crew.Select(c => c.transform.rotation).Distinct().Count());
         var up = container.rotation * new Vector3(0, 1, 0);
         Assert.Equal(home.GetComponent<WalkingCrew>().FiringAngle, Mathf.Atan2(up.y, up.x) / Mathf.Deg2Rad, 3);
+        var angle = home.GetComponent<WalkingCrew>().FiringAngle;
+        Step("180");
+        Assert.NotEqual(angle, home.GetComponent<WalkingCrew>().FiringAngle);
     }
 
     [Fact]

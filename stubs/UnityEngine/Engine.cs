@@ -192,6 +192,13 @@ namespace UnityEngine
 
     public enum KeyCode { Return, LeftArrow, RightArrow }
 
+    public enum TouchPhase { Began, Stationary }
+
+    public struct Touch
+    {
+        public TouchPhase phase;
+    }
+
     public static class Input
     {
         static HashSet<string> held = new HashSet<string>(), before = new HashSet<string>();
@@ -212,6 +219,12 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             before = new HashSet<string>(held);
+        }
+
+        // A touch begins on the first frame that it is held.
+        public static Touch GetTouch(int index)
+        {
+            return new Touch { phase = before.Contains("touch") ? TouchPhase.Stationary : TouchPhase.Began };
         }
 
         public static float GetAxisRaw(string axisName)
