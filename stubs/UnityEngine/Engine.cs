@@ -204,7 +204,7 @@ namespace UnityEngine
         static HashSet<string> held = new HashSet<string>(), before = new HashSet<string>();
         static Dictionary<string, float> axes = new Dictionary<string, float>();
 
-        public static int touchCount { get; private set; }
+        public static int touchCount { get { return held.Contains("touch") ? 1 : 0; } }
 
         // The host says what is held from this frame on: axes as "name=value", buttons and keys
         // by name, "touch" for a touch. Keys held here go down anew on the next frame.
@@ -212,7 +212,6 @@ namespace UnityEngine
         {
             held = new HashSet<string>(names.Where(n => !n.Contains('=')));
             axes = names.Where(n => n.Contains('=')).ToDictionary(n => n.Split('=')[0], n => float.Parse(n.Split('=')[1], System.Globalization.CultureInfo.InvariantCulture));
-            touchCount = held.Contains("touch") ? 1 : 0;
             before.Clear();
         }
 
