@@ -51,8 +51,8 @@ public class EnemyController : MonoBehaviour {
         float mag = percentPower * magnitude;
         float dX = mag * semiMajor;
         float dY = mag * semiMinor;
-        var pos = new Vector2(X, Y) + new Vector2((dX * (float)MCos(alpha) * (float)MCos(tiltAngle)) - (dY * (float)MSin(alpha) * (float)MSin(tiltAngle)),
-                (dX * (float)MCos(alpha) * (float)MSin(tiltAngle)) + (dY * (float)MSin(alpha) * (float)MCos(tiltAngle))) * -1.0f + (AngleToVector(tiltAngle) * dX);
+        var pos = new Vector2(X, Y) + new Vector2((dX * MCos(alpha) * MCos(tiltAngle)) - (dY * MSin(alpha) * MSin(tiltAngle)),
+                (dX * MCos(alpha) * MSin(tiltAngle)) + (dY * MSin(alpha) * MCos(tiltAngle))) * -1.0f + (AngleToVector(tiltAngle) * dX);
         return pos;
     }
 

@@ -47,8 +47,8 @@ public class ShipController : MonoBehaviour {
         float mag = percentPower * magnitude;
         float dX = mag * semiMajor;
         float dY = mag * semiMinor;
-        var pos = new Vector2(X + (dX * (float)MCos(alpha) * (float)MCos(tiltAngle)) - (dY * (float)MSin(alpha) * (float)MSin(tiltAngle)),
-                Y + (dX * (float)MCos(alpha) * (float)MSin(tiltAngle)) + (dY * (float)MSin(alpha) * (float)MCos(tiltAngle))) * -1.0f + (AngleToVector(tiltAngle) * dX);
+        var pos = new Vector2(X + (dX * MCos(alpha) * MCos(tiltAngle)) - (dY * MSin(alpha) * MSin(tiltAngle)),
+                Y + (dX * MCos(alpha) * MSin(tiltAngle)) + (dY * MSin(alpha) * MCos(tiltAngle))) * -1.0f + (AngleToVector(tiltAngle) * dX);
         return pos;
     }
 
