@@ -46,7 +46,7 @@ public class PlanetRequirementDisplay : MonoBehaviour
             for (int i = 0; i > numberIconsNeeded; i--)
             {
                 GameObject childObject = new GameObject();
-                Image image = childObject.AddComponent<Image>();
+                childObject.AddComponent<Image>();
                 childObject.AddComponent<CanvasRenderer>();
 
                 childObject.transform.SetParent(gameObject.transform, false);

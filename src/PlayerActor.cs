@@ -154,7 +154,6 @@ public class PlayerActor : MonoBehaviour {
             // Releasing A launches. The charge is read at that moment, before IsCharging is
             // cleared.
             if (!controller.a_button) {
-                float currentPower = CurrentCharge;
                 GameObject ship = Instantiate(ShipPrefab);
                 var renderers = ship.gameObject.GetComponentsInChildren<SpriteRenderer>();
                 foreach (var renderer in renderers)

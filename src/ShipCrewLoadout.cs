@@ -46,8 +46,8 @@ public class ShipCrewLoadout : MonoBehaviour {
             // Counts down from 0 to bigCount, creating -bigCount new 10x10 images.
             for (int i = 0; i > bigCount; i--) {
                 GameObject ImageObj = new GameObject();
-                UnityEngine.UI.Image NewImage = ImageObj.AddComponent<UnityEngine.UI.Image>();
-                CanvasRenderer CR = ImageObj.AddComponent<CanvasRenderer>();
+                ImageObj.AddComponent<UnityEngine.UI.Image>();
+                ImageObj.AddComponent<CanvasRenderer>();
                 ImageObj.transform.SetParent(this.gameObject.transform, false);
                 RectTransform RecTransform = (RectTransform)ImageObj.transform;
                 RecTransform.sizeDelta = new Vector2(10.0f, 10.0f);
