@@ -57,7 +57,7 @@ public class PlayerActor : MonoBehaviour {
         }
     }
 
-    private GameObject ReticleRenderer;
+    private GameObject ReticleContainer;
     public float charge = 0;
     public float FiringAngle = 0;
 
@@ -100,13 +100,13 @@ public class PlayerActor : MonoBehaviour {
 
     // Update is called once per frame
     void Update () {
-        // Set ReticleRenderer
+        // Set ReticleContainer
         foreach (var item in GetComponentsInChildren<Transform>()) {
             // This runs every frame. The reticle must contain a child named ChargeMeter with a UI
             // Image.
             if (item.name == "ReticleContainer") {
-                ReticleRenderer = item.gameObject;
-                foreach (var renderer in ReticleRenderer.GetComponentsInChildren<SpriteRenderer>()) {
+                ReticleContainer = item.gameObject;
+                foreach (var renderer in ReticleContainer.GetComponentsInChildren<SpriteRenderer>()) {
                     renderer.color = PlayerColor;
                 }
                 var ChargeMeter = item.Find("ChargeMeter").gameObject.GetComponent<UnityEngine.UI.Image>();
@@ -175,12 +175,12 @@ public class PlayerActor : MonoBehaviour {
                 shipController.percentPower = CurrentCharge;
                 shipController.tiltAngle = FiringAngle;
                 shipController.Owner = this;
-                // ReticleRenderer is found in Update and needs a SpriteRenderer child.
-                var TransformToUse = ReticleRenderer.GetComponentInChildren<SpriteRenderer>().transform.position;
+                // ReticleContainer is found in Update and needs a SpriteRenderer child.
+                var reticlePosition = ReticleContainer.GetComponentInChildren<SpriteRenderer>().transform.position;
                 // The ship orbit puts the ship at (-X, -Y) when alpha is 0. A reticle sprite at
                 // (2, 1) gives X -2 and Y -0.8, so the ship starts near (2, 0.8).
-                shipController.X = TransformToUse.x * -1.0f;
-                shipController.Y = TransformToUse.y * -0.8f;
+                shipController.X = reticlePosition.x * -1.0f;
+                shipController.Y = reticlePosition.y * -0.8f;
                 LastFireTime = Time.time;
 
                 // The loadout is emptied after every launch, and the cooldown restarts.
@@ -201,9 +201,9 @@ public class PlayerActor : MonoBehaviour {
         return Quaternion.Euler(angles) * (point - pivot) + pivot;
     }
     void LateUpdate() {
-        if (ReticleRenderer) {
+        if (ReticleContainer) {
             var angle = FiringAngle;
-            ReticleRenderer.transform.rotation = Quaternion.AngleAxis(-angle+90, -Vector3.forward * 3);
+            ReticleContainer.transform.rotation = Quaternion.AngleAxis(-angle+90, -Vector3.forward * 3);
         }
     }
 }

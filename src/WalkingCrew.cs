@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class WalkingCrew : MonoBehaviour {
-    private GameObject ReticleRenderer;
+    private GameObject CrewContainer;
     public float FiringAngle = 0;
     void Start() {
         StartCoroutine(Wander());
@@ -15,11 +15,11 @@ public class WalkingCrew : MonoBehaviour {
     }
     // Called once after instantiated
     private void Awake() {
-        // Set ReticleRenderer
+        // Set CrewContainer
         foreach (var item in GetComponentsInChildren<Transform>()) {
             // If several children are named CrewContainer, the last one found is kept.
             if (item.name == "CrewContainer") {
-                ReticleRenderer = item.gameObject;
+                CrewContainer = item.gameObject;
             }
         }
     }
@@ -34,11 +34,11 @@ public class WalkingCrew : MonoBehaviour {
         return Quaternion.Euler(angles) * (point - pivot) + pivot;
     }
     void LateUpdate() {
-        if (ReticleRenderer) {
+        if (CrewContainer) {
             var angle = FiringAngle;
             // Rotating about -Z by (90 - angle) is the same as rotating about +Z by (angle - 90),
             // so an angle of 90 leaves the container unrotated. The axis length has no effect.
-            ReticleRenderer.transform.rotation = Quaternion.AngleAxis(-angle+90, -Vector3.forward * 3);
+            CrewContainer.transform.rotation = Quaternion.AngleAxis(-angle+90, -Vector3.forward * 3);
         }
     }
 }
