@@ -29,21 +29,21 @@ public class PlanetRequirementDisplay : MonoBehaviour
         int childCount = GetComponentsInChildren<Image>().Length;
 
         // Positive means surplus icons to remove, negative means icons to add.
-        int numberIconsNeeded = childCount - parentPlanet.RequiredCrew.Count;
+        int iconSurplus = childCount - parentPlanet.RequiredCrew.Count;
 
-        if (numberIconsNeeded > 0)
+        if (iconSurplus > 0)
         {
             Image[] imageArray = GetComponentsInChildren<Image>();
 
-            for (int i = 0; i < numberIconsNeeded; i++)
+            for (int i = 0; i < iconSurplus; i++)
             {
                 // Removes from the end of the child list. Destroy takes effect after this frame,
                 // so the array fetched below can still include these objects.
                 Destroy(imageArray[imageArray.Length - 1 - i].gameObject);
             }
-        }else if (numberIconsNeeded < 0)
+        }else if (iconSurplus < 0)
         {
-            for (int i = 0; i > numberIconsNeeded; i--)
+            for (int i = 0; i > iconSurplus; i--)
             {
                 GameObject childObject = new GameObject();
                 childObject.AddComponent<Image>();
@@ -59,20 +59,20 @@ public class PlanetRequirementDisplay : MonoBehaviour
             }
         }
 
-        Image[] imageArray2 = GetComponentsInChildren<Image>();
+        Image[] iconImages = GetComponentsInChildren<Image>();
         for (int i = 0; i < parentPlanet.RequiredCrew.Count; i++)
         {
             // A Rabbit entry matches no case, so its slot keeps whatever sprite it had before.
             switch(parentPlanet.RequiredCrew[i])
             {
                 case Crew.CrewType.Dog:
-                    imageArray2[i].sprite = DogIcon;
+                    iconImages[i].sprite = DogIcon;
                     break;
                 case Crew.CrewType.Cat:
-                    imageArray2[i].sprite = CatIcon;
+                    iconImages[i].sprite = CatIcon;
                     break;
                 case Crew.CrewType.Frog:
-                    imageArray2[i].sprite = FrogIcon;
+                    iconImages[i].sprite = FrogIcon;
                     break;
             }
         }

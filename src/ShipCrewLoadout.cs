@@ -34,39 +34,38 @@ public class ShipCrewLoadout : MonoBehaviour {
         int count = GetComponentsInChildren<UnityEngine.UI.Image>().Length;
         // A positive value means there are spare images to remove. A negative value means images
         // are missing.
-        var bigCount = count - LoadedCrewTypes.Count;
-        if (bigCount > 0) {
+        var iconSurplus = count - LoadedCrewTypes.Count;
+        if (iconSurplus > 0) {
             var images = GetComponentsInChildren<UnityEngine.UI.Image>();
-            for (int i = 0; i < bigCount; i++) {
+            for (int i = 0; i < iconSurplus; i++) {
                 // Destroy is deferred to the end of the frame. Removing from the end keeps indices
                 // below LoadedCrewTypes.Count pointing at kept images.
                 GameObject.Destroy(images[(images.Length - 1) - i].gameObject);
             }
-        } else if(bigCount < 0){
-            // Counts down from 0 to bigCount, creating -bigCount new 10x10 images.
-            for (int i = 0; i > bigCount; i--) {
+        } else if(iconSurplus < 0){
+            // Counts down from 0 to iconSurplus, creating -iconSurplus new 10x10 images.
+            for (int i = 0; i > iconSurplus; i--) {
                 GameObject ImageObj = new GameObject();
                 ImageObj.AddComponent<UnityEngine.UI.Image>();
                 ImageObj.AddComponent<CanvasRenderer>();
                 ImageObj.transform.SetParent(this.gameObject.transform, false);
-                RectTransform RecTransform = (RectTransform)ImageObj.transform;
-                RecTransform.sizeDelta = new Vector2(10.0f, 10.0f);
+                RectTransform imageTransform = (RectTransform)ImageObj.transform;
+                imageTransform.sizeDelta = new Vector2(10.0f, 10.0f);
             }
         }
-        // Change dot sprites to cat sprites
-        var CatUIImages = GetComponentsInChildren<UnityEngine.UI.Image>();
+        var iconImages = GetComponentsInChildren<UnityEngine.UI.Image>();
         // Image j shows loaded type j, so the icons follow the order in which types were toggled
         // on.
         for (int j = 0; j < LoadedCrewTypes.Count; j++) {
             switch (LoadedCrewTypes[j]) {
                 case Crew.CrewType.Dog:
-                    CatUIImages[j].sprite = DogIcon;
+                    iconImages[j].sprite = DogIcon;
                     break;
                 case Crew.CrewType.Cat:
-                    CatUIImages[j].sprite = CatIcon;
+                    iconImages[j].sprite = CatIcon;
                     break;
                 case Crew.CrewType.Frog:
-                    CatUIImages[j].sprite = FrogIcon;
+                    iconImages[j].sprite = FrogIcon;
                     break;
             }
         }
