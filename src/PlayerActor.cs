@@ -202,8 +202,7 @@ public class PlayerActor : MonoBehaviour {
     }
     void LateUpdate() {
         if (ReticleContainer) {
-            var angle = FiringAngle;
-            ReticleContainer.transform.rotation = Quaternion.AngleAxis(-angle+90, -Vector3.forward * 3);
+            ReticleContainer.transform.rotation = Quaternion.AngleAxis(-FiringAngle+90, -Vector3.forward * 3);
         }
     }
 }

@@ -35,10 +35,9 @@ public class WalkingCrew : MonoBehaviour {
     }
     void LateUpdate() {
         if (CrewContainer) {
-            var angle = FiringAngle;
             // Rotating about -Z by (90 - angle) is the same as rotating about +Z by (angle - 90),
             // so an angle of 90 leaves the container unrotated. The axis length has no effect.
-            CrewContainer.transform.rotation = Quaternion.AngleAxis(-angle+90, -Vector3.forward * 3);
+            CrewContainer.transform.rotation = Quaternion.AngleAxis(-FiringAngle+90, -Vector3.forward * 3);
         }
     }
 }
